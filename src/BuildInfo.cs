@@ -1,4 +1,7 @@
 using System;
+using MelonLoader;
+
+[assembly: MelonInfo(typeof(FloorOne_Telnerex_36.FloorOne_Telnerex_36), FloorOne_Telnerex_36.BuildInfo.Name, FloorOne_Telnerex_36.BuildInfo.Version, FloorOne_Telnerex_36.BuildInfo.Author, FloorOne_Telnerex_36.BuildInfo.DownloadLink)]
 
 namespace FloorOne_Telnerex_36
 {

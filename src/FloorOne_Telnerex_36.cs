@@ -1,7 +1,6 @@
 using MelonLoader;
 using ModThatIsNotMod;
 using ModThatIsNotMod.MonoBehaviours;
-using ModThatIsNotMod.Oculus;
 using StressLevelZero;
 using StressLevelZero.Data;
 using StressLevelZero.Rig;
@@ -15,7 +14,6 @@ using System.Collections.Generic;
 using StressLevelZero.Pool;
 using PuppetMasta;
 using System.Linq;
-using UnhollowerBaseLib;
 using StressLevelZero.UI;
 
 namespace FloorOne_Telnerex_36

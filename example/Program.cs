@@ -1,0 +1,66 @@
+// The host's part, as the game and its loader would do it: loads the mod, then builds a small level
+// that uses both of its components.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using FloorOne_Telnerex_36;
+using MelonLoader;
+using ModThatIsNotMod.MonoBehaviours;
+using StressLevelZero.Data;
+using StressLevelZero.Pool;
+using StressLevelZero.Zones;
+using UnityEngine;
+
+MelonInfoAttribute info = Host.StartMod();
+Console.WriteLine($"Loaded {info.Name} {info.Version} by {info.Author}");
+
+GameObject target = new GameObject("Destination") { transform = { position = new Vector3(10f, 0f, 0f) } };
+TriggerTeleportPlayerToTarget zone = Host.Zone("FeetOnly", new Dictionary<string, string> { ["triggerDelay"] = "1" }, target);
+Console.WriteLine($"{nameof(TriggerTeleportPlayerToTarget)} created on {zone.name}");
+
+SpawnableObject enemy = ScriptableObject.CreateInstance<SpawnableObject>();
+enemy.title = "Walker";
+ZoneSpawner spawner = Host.Spawner(enemy, 2f);
+Console.WriteLine($"{nameof(NPCScalingCMI)} created on {spawner.name}");
+
+public static class Host
+{
+    /// <summary>
+    /// A fresh game: finds the mod in its assembly by the MelonInfo attribute, creates it and
+    /// starts it, as the loader does.
+    /// </summary>
+    public static MelonInfoAttribute StartMod()
+    {
+        Engine.Reset();
+        PoolManager._registeredSpawnableObjects.Clear();
+        PoolManager._pooledObjects.Clear();
+        MelonInfoAttribute info = Assembly.Load("FloorOne_Telnerex_36").GetCustomAttribute<MelonInfoAttribute>();
+        ((MelonMod)Activator.CreateInstance(info.SystemType)).OnApplicationStart();
+        return info;
+    }
+
+    /// <summary>
+    /// A teleport zone at the origin on the named layer, with the values the level saved for it, its
+    /// target in slot 0 of its carrier and the activator in slot 1.
+    /// </summary>
+    public static TriggerTeleportPlayerToTarget Zone(string layer, Dictionary<string, string> values, GameObject target, GameObject activator = null)
+    {
+        GameObject zone = new GameObject("TeleportZone") { layer = LayerMask.NameToLayer(layer) };
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.AddComponent<RFX4_TransformMotion>().EffectsOnCollision = new[] { target, activator };
+        CustomMonoBehaviourHandler.SaveFieldValues<TriggerTeleportPlayerToTarget>(zone, values);
+        return zone.AddComponent<TriggerTeleportPlayerToTarget>();
+    }
+
+    /// <summary>
+    /// A zone spawner of that enemy, its object at the given scale and scaled by NPCScalingCMI.
+    /// </summary>
+    public static ZoneSpawner Spawner(SpawnableObject enemy, float scale)
+    {
+        GameObject spawnerObject = new GameObject("ZoneSpawner") { transform = { localScale = new Vector3(scale, scale, scale) } };
+        ZoneSpawner spawner = spawnerObject.AddComponent<ZoneSpawner>();
+        spawner.spawnObject = enemy;
+        spawnerObject.AddComponent<NPCScalingCMI>();
+        return spawner;
+    }
+}
