@@ -8,6 +8,7 @@ using MelonLoader;
 using ModThatIsNotMod.MonoBehaviours;
 using StressLevelZero.Data;
 using StressLevelZero.Pool;
+using StressLevelZero.Rig;
 using StressLevelZero.Zones;
 using UnityEngine;
 
@@ -23,6 +24,16 @@ enemy.title = "Walker";
 ZoneSpawner spawner = Host.Spawner(enemy, 2f);
 Console.WriteLine($"{nameof(NPCScalingCMI)} created on {spawner.name}");
 
+GameObject rig = Host.Rig(new Vector3(0f, 0f, -5f));
+Engine.Frame(0.1f);
+rig.transform.position = new Vector3(0f, 0f, 0f);
+Engine.Frame(0.1f);
+Console.WriteLine($"The player's feet entered {zone.name}: rig at {rig.transform.position}");
+Engine.Frame(0.5f);
+Console.WriteLine($"0.5 s later: rig at {rig.transform.position}");
+Engine.Frame(0.5f);
+Console.WriteLine($"1 s later: rig at {rig.transform.position}");
+
 public static class Host
 {
     /// <summary>
@@ -37,6 +48,21 @@ public static class Host
         MelonInfoAttribute info = Assembly.Load("FloorOne_Telnerex_36").GetCustomAttribute<MelonInfoAttribute>();
         ((MelonMod)Activator.CreateInstance(info.SystemType)).OnApplicationStart();
         return info;
+    }
+
+    /// <summary>
+    /// The player rig: a RigManager with the colliders that the game knows the player by.
+    /// </summary>
+    public static GameObject Rig(Vector3 at)
+    {
+        GameObject rig = new GameObject("RigManager") { transform = { position = at } };
+        rig.AddComponent<RigManager>();
+        string[] parts = { "Feet", "Knee", "Inventory" };
+        for (int i = 0; i < parts.Length; i++)
+        {
+            new GameObject(parts[i]) { transform = { parent = rig.transform, localPosition = new Vector3(0f, i * 0.5f, 0f) } }.AddComponent<CapsuleCollider>();
+        }
+        return rig;
     }
 
     /// <summary>
