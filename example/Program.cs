@@ -6,9 +6,12 @@ using System.Reflection;
 using FloorOne_Telnerex_36;
 using MelonLoader;
 using ModThatIsNotMod.MonoBehaviours;
+using PuppetMasta;
 using StressLevelZero.Data;
 using StressLevelZero.Pool;
+using StressLevelZero.Props.Weapons;
 using StressLevelZero.Rig;
+using StressLevelZero.UI.Radial;
 using StressLevelZero.Zones;
 using UnityEngine;
 
@@ -19,13 +22,18 @@ GameObject target = new GameObject("Destination") { transform = { position = new
 TriggerTeleportPlayerToTarget zone = Host.Zone("FeetOnly", new Dictionary<string, string> { ["triggerDelay"] = "1" }, target);
 Console.WriteLine($"{nameof(TriggerTeleportPlayerToTarget)} created on {zone.name}");
 
-SpawnableObject enemy = ScriptableObject.CreateInstance<SpawnableObject>();
-enemy.title = "Walker";
+SpawnableObject enemy = Host.Enemy<BehaviourPowerLegs>("Walker", "Physics/Root_M");
 ZoneSpawner spawner = Host.Spawner(enemy, 2f);
 Console.WriteLine($"{nameof(NPCScalingCMI)} created on {spawner.name}");
 
-GameObject rig = Host.Rig(new Vector3(0f, 0f, -5f));
+GameObject rig = Host.Rig(new Vector3(0f, 0f, -5f), enemy);
 Engine.Frame(0.1f);
+float Mass(GameObject spawned) => spawned.transform.Find("Physics/Root_M").GetComponent<Rigidbody>().mass;
+GameObject pooled = PoolManager._pooledObjects[spawner.spawnObject._uuid][0];
+Console.WriteLine($"{spawner.name} at scale 2 now spawns \"{spawner.spawnObject.title}\"");
+Console.WriteLine($"A pooled enemy: scale {pooled.transform.localScale}, Root_M mass {Mass(pooled)}");
+Console.WriteLine($"The master-list prefab: scale {enemy.prefab.transform.localScale}, Root_M mass {Mass(enemy.prefab)}");
+
 rig.transform.position = new Vector3(0f, 0f, 0f);
 Engine.Frame(0.1f);
 Console.WriteLine($"The player's feet entered {zone.name}: rig at {rig.transform.position}");
@@ -51,9 +59,10 @@ public static class Host
     }
 
     /// <summary>
-    /// The player rig: a RigManager with the colliders that the game knows the player by.
+    /// The player rig: a RigManager with the colliders that the game knows the player by, and the
+    /// radial menu whose utility gun holds the master list.
     /// </summary>
-    public static GameObject Rig(Vector3 at)
+    public static GameObject Rig(Vector3 at, params SpawnableObject[] masterList)
     {
         GameObject rig = new GameObject("RigManager") { transform = { position = at } };
         rig.AddComponent<RigManager>();
@@ -62,7 +71,39 @@ public static class Host
         {
             new GameObject(parts[i]) { transform = { parent = rig.transform, localPosition = new Vector3(0f, i * 0.5f, 0f) } }.AddComponent<CapsuleCollider>();
         }
+        SpawnGun gun = new GameObject("SpawnGun").AddComponent<SpawnGun>();
+        gun.masterList = ScriptableObject.CreateInstance<SpawnableMasterListData>();
+        gun.masterList.objects = masterList;
+        PopUpMenuView menu = new GameObject("PopUpMenu") { transform = { parent = rig.transform } }.AddComponent<PopUpMenuView>();
+        menu.utilityGunSpawnable = ScriptableObject.CreateInstance<SpawnableObject>();
+        menu.utilityGunSpawnable.prefab = gun.gameObject;
         return rig;
+    }
+
+    /// <summary>
+    /// A master-list enemy of the kind that TKind marks, with a PuppetMaster, a rigidbody at the end
+    /// of rootPath and one on its child Hips, which has a ConfigurableJoint.
+    /// </summary>
+    public static SpawnableObject Enemy<TKind>(string title, string rootPath) where TKind : MonoBehaviour
+    {
+        GameObject prefab = new GameObject(title);
+        prefab.AddComponent<TKind>();
+        PuppetMaster puppet = prefab.AddComponent<PuppetMaster>();
+        puppet.muscleSpring = 100f;
+        puppet.muscleWeight = 1f;
+        puppet.muscleDamper = 10f;
+        Transform node = prefab.transform;
+        foreach (string part in (rootPath + "/Hips").Split('/'))
+        {
+            node = new GameObject(part) { transform = { parent = node } }.transform;
+        }
+        node.parent.gameObject.AddComponent<Rigidbody>().mass = 10f;
+        node.gameObject.AddComponent<Rigidbody>().mass = 5f;
+        node.gameObject.AddComponent<ConfigurableJoint>().slerpDrive = new JointDrive { positionDamper = 4f };
+        SpawnableObject enemy = ScriptableObject.CreateInstance<SpawnableObject>();
+        enemy.title = title;
+        enemy.prefab = prefab;
+        return enemy;
     }
 
     /// <summary>

@@ -454,6 +454,7 @@ namespace FloorOne_Telnerex_36
                 float origMuscleWeight = 0f;
                 float origMuscleDamper = 0f;
                 float origHipsPosDamper = 0f;
+                ConfigurableJoint physHipsMainCJ = null;
                 PuppetMaster replacementPM = _scaledObject.GetComponentInChildren<PuppetMaster>();
                 if (_scaledObject.GetComponentInChildren<BehaviourOmniwheel>())
                 {
@@ -470,7 +471,7 @@ namespace FloorOne_Telnerex_36
                     Transform physHipsMainStressTest = _scaledObject.gameObject.transform.Find("Physics/Root/Hips");
                     if (physHipsMainStressTest)
                     {
-                        ConfigurableJoint physHipsMainCJ = physHipsMainStressTest.GetComponent<ConfigurableJoint>();
+                        physHipsMainCJ = physHipsMainStressTest.GetComponent<ConfigurableJoint>();
                         if (physHipsMainCJ)
                         {
                             origHipsPosDamper = physHipsMainCJ.slerpDrive.positionDamper;
@@ -550,6 +551,13 @@ namespace FloorOne_Telnerex_36
                 for (int x = 0; x < replacementPhysRootMainChildRBArray.Length; x++)
                 {
                     replacementPhysRootMainChildRBArray[x].mass = originalMassOfEachRB[x];
+                }
+
+                if (physHipsMainCJ)
+                {
+                    JointDrive origHipsDrive = physHipsMainCJ.slerpDrive;
+                    origHipsDrive.positionDamper = origHipsPosDamper;
+                    physHipsMainCJ.slerpDrive = origHipsDrive;
                 }
             }        
         }

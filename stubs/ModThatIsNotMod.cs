@@ -1,6 +1,5 @@
 // Stand-in for the mod library (ModThatIsNotMod): component registration, the field values that a
-// level saved for a component, the player rig found in the scene, and the list of blacklisted items,
-// which starts empty.
+// level saved for a component, and the player rig found in the scene.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,11 +16,6 @@ namespace ModThatIsNotMod
         public static bool handsExist => GetRigManager() != null;
 
         public static GameObject GetRigManager() => Object.FindObjectOfType<RigManager>()?.gameObject;
-    }
-
-    public static class Lists
-    {
-        public static readonly List<string> blacklistedItems = new List<string>();
     }
 }
 
