@@ -18,14 +18,12 @@ namespace MelonLoader
             Name = name;
             Version = version;
             Author = author;
-            DownloadLink = downloadLink;
         }
 
         public Type SystemType { get; }
         public string Name { get; }
         public string Version { get; }
         public string Author { get; }
-        public string DownloadLink { get; }
     }
 
     public static class MelonLogger

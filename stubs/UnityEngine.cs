@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), not the engine itself: a plain scene of GameObjects
 // and components, a frame loop that the host drives (Start, Invoke, trigger contacts), and colliders
-// that are axis-aligned boxes of a given size around their object's position.
+// that are unit boxes around their object's position.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -139,7 +139,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
     }
 
@@ -233,7 +232,6 @@ namespace UnityEngine
     public class Collider : Behaviour
     {
         public bool isTrigger;
-        public Vector3 size = new Vector3(1f, 1f, 1f);
 
         internal override void Switched() => Engine.contacts.RemoveWhere(c => c.trigger == this || c.other == this);
     }
@@ -314,7 +312,7 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour behaviour, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         internal static readonly HashSet<(Collider trigger, Collider other)> contacts = new HashSet<(Collider, Collider)>();
 
-        public static float time { get; private set; }
+        internal static float time;
 
         internal static T[] Components<T>() => objects.ToArray().SelectMany(o => o.GetComponents<T>()).ToArray();
 
@@ -366,7 +364,7 @@ namespace UnityEngine
         private static bool Overlap(Collider a, Collider b)
         {
             Vector3 gap = a.transform.position - b.transform.position;
-            return Math.Abs(gap.x) * 2f < a.size.x + b.size.x && Math.Abs(gap.y) * 2f < a.size.y + b.size.y && Math.Abs(gap.z) * 2f < a.size.z + b.size.z;
+            return Math.Abs(gap.x) < 1f && Math.Abs(gap.y) < 1f && Math.Abs(gap.z) < 1f;
         }
 
         /// <summary>
