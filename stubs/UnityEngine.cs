@@ -335,7 +335,7 @@ namespace UnityEngine
                     due.behaviour.Message(due.method);
                 }
             }
-            Collider[] colliders = Components<Collider>().Where(c => c.enabled).ToArray();
+            Collider[] colliders = Components<Collider>();
             foreach (Collider trigger in colliders.Where(c => c.isTrigger))
             {
                 foreach (Collider other in colliders.Where(c => c.enabled && trigger.enabled && c.gameObject != trigger.gameObject))
