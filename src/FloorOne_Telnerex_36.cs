@@ -86,7 +86,7 @@ namespace FloorOne_Telnerex_36
         private bool isTriggered = false;
         /// <summary>
         /// Distinguishes an entry that has already teleported from one still waiting on
-        /// triggerDelay. OnTriggerExit uses it to decide whether cancelling should also re-arm.
+        /// triggerDelay. OnTriggerExit uses it to decide whether to cancel and re-arm.
         /// </summary>
         private bool triggerHasBeenHandled = false;
         private StressLevelZero.Rig.RigManager rigManager;
@@ -210,9 +210,21 @@ namespace FloorOne_Telnerex_36
             if (playerOnlyAllowed && !playerIsCollider) return;
             else if (enemyOnlyAllowed && playerIsCollider) return;
 
+            // Matching is by object name only, so any object with the same name as the activator
+            // passes.
+            if (uniqueActivatorOnly && uniqueActivatorObj != null)
+            {
+                if (uniqueActivatorObj.name != collidedWithTriggerObj.name)
+                {
+                    MapLogger.Log("An object: " + collidedWithTriggerObj.name + " attempted to activate a unique-activator-only trigger: " + gameObject.name);
+                    return;
+                }
+            }
+
             if (!isTriggered)
             {
                 isTriggered = true;
+                triggerHasBeenHandled = false;
 
                 // A failed roll still consumes the entry and goes through the repeat rules, so it
                 // waits the same repeat delay as a success would.
@@ -347,13 +359,13 @@ namespace FloorOne_Telnerex_36
                 }
             }
 
-            // CancelInvoke stops every pending Invoke on this component, including a scheduled
-            // TriggerReset. Re-arming happens only if the teleport has not run yet.
+            // Cancelling and re-arming happen only if the teleport has not run yet, so a
+            // TriggerReset scheduled after it still re-arms the trigger.
             if (cancelTriggerDelayedActionOnExit)
             {
-                CancelInvoke();
                 if (!triggerHasBeenHandled)
                 {
+                    CancelInvoke();
                     isTriggered = false;
                 }
             }
@@ -423,9 +435,9 @@ namespace FloorOne_Telnerex_36
                 _scaledObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, gameObject.transform.localScale.z);            
 
                 Transform physRootMain = _scaledObject.gameObject.transform.Find("Physics/Root_M");
-                Rigidbody[] replacementPhysRootMainChildRBArray = null;
+                Rigidbody[] replacementPhysRootMainChildRBArray = new Rigidbody[0];
                 // Each enemy type keeps its rigidbodies under a different path. If none of the
-                // three types matches, the array stays null and the mass loop below throws.
+                // three types matches, the array stays empty and no mass is changed.
                 if (_scaledObject.GetComponentInChildren<BehaviourOmniwheel>())
                 {
                     physRootMain = _scaledObject.gameObject.transform.Find("Physics/Root");

@@ -58,6 +58,19 @@ public class NPCScalingTests
         Assert.Equal((Unscaled, 10f, 5f, 100f, 1f, 10f, 4f), State(enemy.prefab));
     }
 
+    private class Turret : MonoBehaviour { }
+
+    [Fact]
+    public void AnEnemyOfAnotherKindIsScaledInThePoolWithItsMassesAndMusclesAsTheyWere()
+    {
+        SpawnableObject enemy = Level<Turret>("Physics/Root_M");
+        ZoneSpawner spawner = Host.Spawner(enemy, 2f);
+        Engine.Frame(0.1f);
+
+        Assert.Equal((new Vector3(2f, 2f, 2f), 10f, 5f, 100f, 1f, 10f, 4f), State(PoolManager._pooledObjects[spawner.spawnObject._uuid][0]));
+        Assert.Equal((Unscaled, 10f, 5f, 100f, 1f, 10f, 4f), State(enemy.prefab));
+    }
+
     [Fact]
     public void ASecondSpawnerOfTheSameEnemyAndScaleReusesTheRegisteredSpawnable()
     {

@@ -77,7 +77,7 @@ public class TeleportZoneTests
     }
 
     [Fact]
-    public void ADelayedTeleportComesAfterTheDelayAndLeavingBeforeItCancelsAndRearms()
+    public void ADelayedTeleportComesAfterTheDelayLeavingBeforeItCancelsAndRearmsAndLeavingAfterItKeepsTheRepeat()
     {
         GameObject rig = Level("FeetOnly", "triggerDelay=1 cancelTriggerDelayedActionOnExit=true").rig;
         MoveTo(rig, Inside);
@@ -89,6 +89,22 @@ public class TeleportZoneTests
         Engine.Frame(0.5f);
         Assert.Equal(Inside, rig.transform.position);
         Engine.Frame(0.6f);
+        Assert.Equal(Destination, rig.transform.position);
+
+        MoveTo(rig, Outside, 1f);
+        MoveTo(rig, Inside);
+        Engine.Frame(1f);
+        Assert.Equal(Destination, rig.transform.position);
+
+        rig = Level("FeetOnly", "triggerDelay=1 cancelTriggerDelayedActionOnExit=true triggerRepeatDelay=0").rig;
+        MoveTo(rig, Inside);
+        Engine.Frame(1f);
+        MoveTo(rig, Inside);
+        MoveTo(rig, Outside);
+        Engine.Frame(1f);
+        Assert.Equal(Outside, rig.transform.position);
+        MoveTo(rig, Inside);
+        Engine.Frame(1f);
         Assert.Equal(Destination, rig.transform.position);
     }
 
@@ -139,17 +155,20 @@ public class TeleportZoneTests
     }
 
     [Fact]
-    public void WithAUniqueActivatorAnotherObjectLeavingIsLoggedAndCancelsNothing()
+    public void WithAUniqueActivatorOnlyItFiresTheZoneAndAnotherObjectLeavingIsLoggedAndCancelsNothing()
     {
         GameObject rig = Level("Default", "uniqueActivatorOnly=true triggerDelay=1 cancelTriggerDelayedActionOnExit=true", "Key").rig;
         MoveTo(rig, Inside);
+        Engine.Frame(1f);
+        Assert.Equal(Inside, rig.transform.position);
+
         GameObject crate = new GameObject("Crate");
         crate.AddComponent<BoxCollider>();
-        string log = Logged(() =>
-        {
-            MoveTo(crate, Inside);
-            MoveTo(crate, Outside);
-        });
+        GameObject key = new GameObject("Key") { transform = { position = Outside } };
+        key.AddComponent<BoxCollider>();
+        MoveTo(crate, Inside);
+        MoveTo(key, Inside);
+        string log = Logged(() => MoveTo(crate, Outside));
         Assert.Contains("An object: Crate attempted to activate a unique-activator-only trigger: TeleportZone", log);
         Engine.Frame(1f);
         Assert.Equal(Destination, rig.transform.position);
