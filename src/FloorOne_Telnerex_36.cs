@@ -40,7 +40,7 @@ namespace FloorOne_Telnerex_36
         /// IL2CPP-registered components need this pointer constructor so the runtime can wrap the
         /// native object.
         /// </summary>
-        public TriggerTeleportPlayerToTarget(System.IntPtr intPtr) : base(intPtr) { }
+        public TriggerTeleportPlayerToTarget(IntPtr intPtr) : base(intPtr) { }
 
         public bool resetOnPlayerDeath = false;
         public float triggerRepeatDelay = 1f;
@@ -89,7 +89,7 @@ namespace FloorOne_Telnerex_36
         /// triggerDelay. OnTriggerExit uses it to decide whether to cancel and re-arm.
         /// </summary>
         private bool triggerHasBeenHandled = false;
-        private StressLevelZero.Rig.RigManager rigManager;
+        private RigManager rigManager;
         private Collider collidedWithTriggerObj;
         public TriggerRepeat triggerRepeat;
 
@@ -107,13 +107,13 @@ namespace FloorOne_Telnerex_36
         private void OnEnable()
         {
             //Listeners - Delegates
-            Player_Health.OnPlayerDeath += (Player_Health.PlayerDeath)new System.Action(CMIHookOnPlayerDeath);
+            Player_Health.OnPlayerDeath += (Player_Health.PlayerDeath)new Action(CMIHookOnPlayerDeath);
         }
 
         private void OnDisable()
         {
             //Remove Listeners - Delegates
-            Player_Health.OnPlayerDeath -= (Player_Health.PlayerDeath)new System.Action(CMIHookOnPlayerDeath);
+            Player_Health.OnPlayerDeath -= (Player_Health.PlayerDeath)new Action(CMIHookOnPlayerDeath);
         }
 
         private void Awake() => CustomMonoBehaviourHandler.SetFieldValues(this);
@@ -125,7 +125,7 @@ namespace FloorOne_Telnerex_36
         private void Start()
         {
             // We use Ticks, since melon isn't initialized, and thus can't access it's Randsomizer function.
-            UnityEngine.Random.InitState((int)System.DateTime.Now.Ticks);
+            UnityEngine.Random.InitState((int)DateTime.Now.Ticks);
             
             // The RFX4_TransformMotion component is only used as a carrier for scene references.
             // Slot 0 holds the teleport target and slot 1 the optional unique activator. Slot 0
@@ -402,7 +402,7 @@ namespace FloorOne_Telnerex_36
         {
             public static string[] blacklistedItems = { "Constrainer", "Prop_MonogonHat" };
         }
-        public NPCScalingCMI(System.IntPtr intPtr) : base(intPtr) { }
+        public NPCScalingCMI(IntPtr intPtr) : base(intPtr) { }
         private void Awake() => CustomMonoBehaviourHandler.SetFieldValues(this);
 
         private void Start()
@@ -411,7 +411,7 @@ namespace FloorOne_Telnerex_36
             {
                 // At unit scale nothing is created. The player rig is required because the prefab
                 // is looked up through the rig's radial menu.
-                if (gameObject.transform.GetComponent<ZoneSpawner>() && gameObject.transform.localScale != (new Vector3(1f, 1f, 1f)))
+                if (gameObject.transform.GetComponent<ZoneSpawner>() && gameObject.transform.localScale != Vector3.one)
                 {
                     CreateScaledNPCScriptableObjects();
                     ReplaceZoneSpawnersWithScaledScriptableObjects();
@@ -421,7 +421,7 @@ namespace FloorOne_Telnerex_36
 
         public void CreateScaledNPCScriptableObjects()
         {
-            if (gameObject.transform.localScale != (new Vector3(1f, 1f, 1f)))
+            if (gameObject.transform.localScale != Vector3.one)
             {
                 bool _spawnableExists = false;
                 // The scale's ToString is part of the title, so two spawners that share the same
@@ -432,25 +432,25 @@ namespace FloorOne_Telnerex_36
                 if (_scaledObject == null) return;
                 // This edits the shared master-list prefab itself. Every change below is undone
                 // after registration so that unscaled spawns stay unaffected.
-                _scaledObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, gameObject.transform.localScale.z);            
+                _scaledObject.transform.localScale = gameObject.transform.localScale;            
 
-                Transform physRootMain = _scaledObject.gameObject.transform.Find("Physics/Root_M");
+                Transform physRootMain = _scaledObject.transform.Find("Physics/Root_M");
                 Rigidbody[] replacementPhysRootMainChildRBArray = new Rigidbody[0];
                 // Each enemy type keeps its rigidbodies under a different path. If none of the
                 // three types matches, the array stays empty and no mass is changed.
                 if (_scaledObject.GetComponentInChildren<BehaviourOmniwheel>())
                 {
-                    physRootMain = _scaledObject.gameObject.transform.Find("Physics/Root");
+                    physRootMain = _scaledObject.transform.Find("Physics/Root");
                     replacementPhysRootMainChildRBArray = physRootMain.GetComponentsInChildren<Rigidbody>();
                 }
                 if (_scaledObject.GetComponentInChildren<BehaviourPowerLegs>())
                 {
-                    physRootMain = _scaledObject.gameObject.transform.Find("Physics/Root_M");
+                    physRootMain = _scaledObject.transform.Find("Physics/Root_M");
                     replacementPhysRootMainChildRBArray = physRootMain.GetComponentsInChildren<Rigidbody>();
                 }
                 if (_scaledObject.GetComponentInChildren<BehaviourCrablet>())
                 {
-                    physRootMain = _scaledObject.gameObject.transform.Find("PhysicsRig/Head");
+                    physRootMain = _scaledObject.transform.Find("PhysicsRig/Head");
                     replacementPhysRootMainChildRBArray = physRootMain.GetComponentsInChildren<Rigidbody>();
                 }
 
@@ -480,18 +480,15 @@ namespace FloorOne_Telnerex_36
                     replacementPM.muscleWeight = replacementPM.muscleWeight * gameObject.transform.localScale.x * 2f;
                     replacementPM.muscleDamper = replacementPM.muscleDamper / gameObject.transform.localScale.x;
 
-                    Transform physHipsMainStressTest = _scaledObject.gameObject.transform.Find("Physics/Root/Hips");
+                    Transform physHipsMainStressTest = _scaledObject.transform.Find("Physics/Root/Hips");
                     if (physHipsMainStressTest)
                     {
                         physHipsMainCJ = physHipsMainStressTest.GetComponent<ConfigurableJoint>();
                         if (physHipsMainCJ)
                         {
                             origHipsPosDamper = physHipsMainCJ.slerpDrive.positionDamper;
-                            JointDrive physHipsMainCJSlerpDrive;
-
-                            physHipsMainCJSlerpDrive = physHipsMainCJ.slerpDrive;
-                            float _scaledPosDamper = physHipsMainCJ.slerpDrive.positionDamper * gameObject.transform.localScale.x;
-                            physHipsMainCJSlerpDrive.positionDamper = _scaledPosDamper;
+                            JointDrive physHipsMainCJSlerpDrive = physHipsMainCJ.slerpDrive;
+                            physHipsMainCJSlerpDrive.positionDamper = physHipsMainCJ.slerpDrive.positionDamper * gameObject.transform.localScale.x;
                             physHipsMainCJ.slerpDrive = physHipsMainCJSlerpDrive;
 
                         }
@@ -517,8 +514,7 @@ namespace FloorOne_Telnerex_36
                     {
                         // Only PowerLegs enemies get their mass scaled, linearly with x. For
                         // example, a mass of 10 at scale 2 becomes 20.
-                        float newMass = originalMassOfEachRB[x] * gameObject.transform.localScale.x;
-                        replacementPhysRootMainChildRBArray[x].mass = newMass;
+                        replacementPhysRootMainChildRBArray[x].mass = originalMassOfEachRB[x] * gameObject.transform.localScale.x;
                     }
                 }
 
@@ -537,7 +533,7 @@ namespace FloorOne_Telnerex_36
                 // repeated spawners do not register duplicate pools.
                 foreach (string n in PoolManager._registeredSpawnableObjects.Keys)
                 {
-                    if (PoolManager._registeredSpawnableObjects[n].title.ToString() == _scaledSpawnableName)
+                    if (PoolManager._registeredSpawnableObjects[n].title == _scaledSpawnableName)
                     {
                         _spawnableExists = true;
                     }
@@ -545,11 +541,11 @@ namespace FloorOne_Telnerex_36
 
                 if (!_spawnableExists)
                 {
-                    SpawnableObject _spawnable = CreateSpawnable(_scaledObject, _scaledSpawnableName);
+                    CreateSpawnable(_scaledObject, _scaledSpawnableName);
                 }
                 
 
-                _scaledObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                _scaledObject.transform.localScale = Vector3.one;
 
                 // The muscle values are restored only when the original damper was non-zero. A
                 // prefab whose damper is 0 keeps its scaled values.
@@ -576,19 +572,19 @@ namespace FloorOne_Telnerex_36
 
         private void ReplaceZoneSpawnersWithScaledScriptableObjects()
         {
-            if (gameObject.transform.localScale != (new Vector3(1f, 1f, 1f)))
+            if (gameObject.transform.localScale != Vector3.one)
             {
                 string _originalObject = gameObject.transform.GetComponent<ZoneSpawner>().spawnObject.title;
                 string _scaledSpawnableName = gameObject.transform.GetComponent<ZoneSpawner>().spawnObject.title + " Scaled " + gameObject.transform.localScale.ToString();
 
                 foreach (string n in PoolManager._registeredSpawnableObjects.Keys)
                 {
-                    if (PoolManager._registeredSpawnableObjects[n].title.ToString() == _scaledSpawnableName)
+                    if (PoolManager._registeredSpawnableObjects[n].title == _scaledSpawnableName)
                     {
                         SpawnableObject _spawnable = PoolManager._registeredSpawnableObjects[n];
 
                         ZoneSpawner _linkedSpawner = gameObject.transform.GetComponent<ZoneSpawner>();
-                        if (_spawnable != null && _linkedSpawner.spawnObject.title == _originalObject && gameObject.transform.localScale != (new Vector3(1f, 1f, 1f)))
+                        if (_spawnable != null && _linkedSpawner.spawnObject.title == _originalObject && gameObject.transform.localScale != Vector3.one)
                         {
                             _linkedSpawner.spawnObject = _spawnable;
                         }
@@ -658,7 +654,7 @@ namespace FloorOne_Telnerex_36
         {
             public static void Log(string args)
             {
-                MelonLoader.MelonLogger.Msg(args);
+                MelonLogger.Msg(args);
             }
         }
     }

@@ -9,7 +9,7 @@ using Xunit;
 
 public class NPCScalingTests
 {
-    private static readonly Vector3 Unscaled = new Vector3(1f, 1f, 1f);
+    private static readonly Vector3 Unscaled = Vector3.one;
 
     /// <summary>
     /// A started game whose player rig holds one master-list enemy, "Walker", of the kind TKind marks.
