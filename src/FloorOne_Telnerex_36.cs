@@ -385,9 +385,9 @@ namespace FloorOne_Telnerex_36
 
         public static class MapLogger
         {
-            public static void Log(string args)
+            public static void Log(string message)
             {
-                MelonLogger.Msg(args);
+                MelonLogger.Msg(message);
             }
         }
     }
@@ -480,10 +480,10 @@ namespace FloorOne_Telnerex_36
                     replacementPM.muscleWeight = replacementPM.muscleWeight * gameObject.transform.localScale.x * 2f;
                     replacementPM.muscleDamper = replacementPM.muscleDamper / gameObject.transform.localScale.x;
 
-                    Transform physHipsMainStressTest = _scaledObject.transform.Find("Physics/Root/Hips");
-                    if (physHipsMainStressTest)
+                    Transform physHipsMain = _scaledObject.transform.Find("Physics/Root/Hips");
+                    if (physHipsMain)
                     {
-                        physHipsMainCJ = physHipsMainStressTest.GetComponent<ConfigurableJoint>();
+                        physHipsMainCJ = physHipsMain.GetComponent<ConfigurableJoint>();
                         if (physHipsMainCJ)
                         {
                             origHipsPosDamper = physHipsMainCJ.slerpDrive.positionDamper;
@@ -637,12 +637,12 @@ namespace FloorOne_Telnerex_36
                 {
                     GameObject spawner = radialPopup.utilityGunSpawnable.prefab;
                     SpawnableMasterListData list = spawner.GetComponent<StressLevelZero.Props.Weapons.SpawnGun>().masterList;
-                    for (int num = 0; num < list.objects.Length; num++)
+                    for (int i = 0; i < list.objects.Length; i++)
                     {                    
-                        foreach (string str2 in Lists.blacklistedItems)
-                            if (name.ToLower() == str2.ToLower()) return null;
-                        if (list.objects[num].title.ToLower() == name.ToLower())
-                            return list.objects[num].prefab;
+                        foreach (string blacklistedItem in Lists.blacklistedItems)
+                            if (name.ToLower() == blacklistedItem.ToLower()) return null;
+                        if (list.objects[i].title.ToLower() == name.ToLower())
+                            return list.objects[i].prefab;
                     }
                 }
             }
@@ -652,9 +652,9 @@ namespace FloorOne_Telnerex_36
 
         public static class MapLogger
         {
-            public static void Log(string args)
+            public static void Log(string message)
             {
-                MelonLogger.Msg(args);
+                MelonLogger.Msg(message);
             }
         }
     }
