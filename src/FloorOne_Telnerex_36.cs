@@ -210,16 +210,7 @@ namespace FloorOne_Telnerex_36
             if (playerOnlyAllowed && !playerIsCollider) return;
             else if (enemyOnlyAllowed && playerIsCollider) return;
 
-            // Matching is by object name only, so any object with the same name as the activator
-            // passes.
-            if (uniqueActivatorOnly && uniqueActivatorObj != null)
-            {
-                if (uniqueActivatorObj.name != collidedWithTriggerObj.name)
-                {
-                    MapLogger.Log("An object: " + collidedWithTriggerObj.name + " attempted to activate a unique-activator-only trigger: " + gameObject.name);
-                    return;
-                }
-            }
+            if (!IsAllowedByUniqueActivator()) return;
 
             if (!isTriggered)
             {
@@ -348,16 +339,7 @@ namespace FloorOne_Telnerex_36
             if (playerOnlyAllowed && !playerIsCollider) return;
             else if (enemyOnlyAllowed && playerIsCollider) return;
 
-            // Matching is by object name only, so any object with the same name as the activator
-            // passes.
-            if (uniqueActivatorOnly && uniqueActivatorObj != null)
-            {
-                if (uniqueActivatorObj.name != collidedWithTriggerObj.name)
-                {
-                    MapLogger.Log("An object: " + collidedWithTriggerObj.name + " attempted to activate a unique-activator-only trigger: " + gameObject.name);
-                    return;
-                }
-            }
+            if (!IsAllowedByUniqueActivator()) return;
 
             // Cancelling and re-arming happen only if the teleport has not run yet, so a
             // TriggerReset scheduled after it still re-arms the trigger.
@@ -370,6 +352,23 @@ namespace FloorOne_Telnerex_36
                 }
             }
         }        
+
+        /// <summary>
+        /// Matching is by object name only, so any object with the same name as the activator
+        /// passes. Any other object is logged and refused.
+        /// </summary>
+        bool IsAllowedByUniqueActivator()
+        {
+            if (uniqueActivatorOnly && uniqueActivatorObj != null)
+            {
+                if (uniqueActivatorObj.name != collidedWithTriggerObj.name)
+                {
+                    MapLogger.Log("An object: " + collidedWithTriggerObj.name + " attempted to activate a unique-activator-only trigger: " + gameObject.name);
+                    return false;
+                }
+            }
+            return true;
+        }
 
         /// <summary>
         /// A death re-arms the trigger even for the Never mode, but it does not cancel a pending
@@ -488,7 +487,7 @@ namespace FloorOne_Telnerex_36
                         {
                             origHipsPosDamper = physHipsMainCJ.slerpDrive.positionDamper;
                             JointDrive physHipsMainCJSlerpDrive = physHipsMainCJ.slerpDrive;
-                            physHipsMainCJSlerpDrive.positionDamper = physHipsMainCJ.slerpDrive.positionDamper * gameObject.transform.localScale.x;
+                            physHipsMainCJSlerpDrive.positionDamper *= gameObject.transform.localScale.x;
                             physHipsMainCJ.slerpDrive = physHipsMainCJSlerpDrive;
 
                         }
